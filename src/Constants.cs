@@ -1,0 +1,10 @@
+namespace FT
+{
+    public static class Constants
+    {
+        public enum Product
+        {
+            NetNet
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace FT
+{
+    public class UserInfo
+    {
+        public string OMIP;
+    }
+}
