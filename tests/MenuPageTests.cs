@@ -125,6 +125,7 @@ namespace FT.iNetNet.Tests
             Assert.Contains("id=\"MenuUC1_DivLvl1_4\" class=\"Selected\"", page);
             Assert.Equal(("1", "MenuUC1_DivLvl2_33"), (Site.Field(page, "strFromSL"), Site.Field(page, "strSubMenuId")));
             Assert.Contains("href=\"OrderBook.aspx?FromSL=1\"", page);
+            Assert.Contains("id=\"MenuUC1_DivLvl1_101\" class=\"Selected\"", Menu("OdinUser=N&Product=wms", "Allied=1&MenuId=101"));
         }
 
         [Fact]
