@@ -18,7 +18,7 @@ namespace FT.iNetNet.Tests
             this.site = site;
         }
 
-        private string Menu(string signIn, string query, string userAgent = "Mozilla/5.0 (X11; Linux x86_64)")
+        private string Menu(string signIn, string query, string userAgent = Site.Desktop)
         {
             HttpClient client = signIn == null ? new HttpClient() : site.SignIn(signIn);
             return site.Get(client, "/src/Menu.aspx?" + query, userAgent);

@@ -12,6 +12,7 @@ namespace FT.iNetNet.Tests
     // The site as the README's start script serves it, on a free port of its own.
     public class Site : IDisposable
     {
+        public const string Desktop = "Mozilla/5.0 (X11; Linux x86_64)";
         public const string IPhone = "Mozilla/5.0 (iPhone; CPU iPhone OS 17_0 like Mac OS X) AppleWebKit/605.1.15 Mobile/15E148";
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../"));
         public static readonly string ErrorLog = Path.Combine(Root, "App_Data/ErrorLog.txt");
@@ -42,7 +43,7 @@ namespace FT.iNetNet.Tests
             return client;
         }
 
-        public string Get(HttpClient client, string path, string userAgent = "Mozilla/5.0 (X11; Linux x86_64)")
+        public string Get(HttpClient client, string path, string userAgent = Desktop)
         {
             HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Get, address + path);
             request.Headers.UserAgent.ParseAdd(userAgent);
