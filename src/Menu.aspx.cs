@@ -105,7 +105,6 @@ public partial class MenuPage : FT.BasePage, IRequiresSessionState
         }
     }
 
-    #region Add NetNetAllied method to Menu.aspx.cs page
     private void funNetAllied()
     {
         try
@@ -298,6 +297,4 @@ public partial class MenuPage : FT.BasePage, IRequiresSessionState
             FT.GenericBL.ErrorLog.WriteLog("Menu.aspx", "funNetAllied", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
         }
     }
-    #endregion Add NetNetAllied method to Menu.aspx.cs page
-
 }
